@@ -120,7 +120,7 @@ public class RegistrationPanel : MonoBehaviour
                 GameManager.userData.city = city.text;
                 GameManager.userData.cityToplay = wantedCity.text;
                 GameManager.userData.loginStatus = true;
-                GameManager.HIGHSCORETEXT = "LORNEREN-REVFEST-HIGHSCORE" + DateTime.UtcNow.ToShortDateString() + GameManager.userData.userId;
+                GameManager.HIGHSCORETEXT = GameManager.HIGHSCORETEXTCONST + DateTime.UtcNow.ToShortDateString() + GameManager.userData.userId;
                 UIManager.Instance.messagePopup.ShoPopupMessage("SUCCESS!", "REGISTRATION SUCCESSFULL. YOU ARE REGISTERED NOW.");
                 ClosePopup();
             }

@@ -112,7 +112,7 @@ public class SignInPanel : MonoBehaviour
                 GameManager.userData.cityToplay = dict["citytoplay"].ToString();
                 GameManager.userData.mobile = dict["mobile"].ToString();
                 PlayerPrefs.SetString("HONDAREVFEST-USERID", GameManager.userData.userId);
-                GameManager.HIGHSCORETEXT = "LORNEREN-REVFEST-HIGHSCORE" + DateTime.UtcNow.ToShortDateString() + GameManager.userData.userId;
+                GameManager.HIGHSCORETEXT = GameManager.HIGHSCORETEXTCONST + DateTime.UtcNow.ToShortDateString() + GameManager.userData.userId;
                 UIManager.Instance.messagePopup.ShoPopupMessage("LOGGED IN!", "LOG IN SUCCESSFULL");
                 ClosePopup();
             }

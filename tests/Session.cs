@@ -1,8 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using Facebook;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Hosting;
 using UnityEngine;
 
 /// <summary>
@@ -10,13 +13,53 @@ using UnityEngine;
 /// </summary>
 static class Session
 {
-    public static void Start(string server = "http://127.0.0.1:1")
+    public static void Start(WebApplication server = null)
     {
         PlayerPrefs.DeleteAll();
         FB.Logout();
         GameManager.isGameRunning = false;
-        HttpClient.DefaultProxy = new WebProxy(server);
+        Use(server);
         Program.Start();
+    }
+
+    /// <summary>
+    /// Points the game's requests at the server, as the http_proxy setting does; with none, at a closed port.
+    /// </summary>
+    public static void Use(WebApplication server)
+    {
+        HttpClient.DefaultProxy = new WebProxy(server == null ? "http://127.0.0.1:1" : server.Urls.First());
+    }
+
+    /// <summary>
+    /// The stand-in game server on a free loopback port, with no players.
+    /// </summary>
+    public static WebApplication Server()
+    {
+        var server = GameServer.Build(new[] { "--urls", "http://127.0.0.1:0" });
+        server.Start();
+        return server;
+    }
+
+    public static readonly string[] RegistrationForm =
+    {
+        "tap MainPanel.OnRegister", "wait 0.5", "tap RegistrationPanel.OpenGenderSelection", "tap RegistrationPanel.FemaleSelected",
+        "type RegistrationPanel.name Asha", "type RegistrationPanel.email asha@example.com", "type RegistrationPanel.mobile 5550100",
+        "type RegistrationPanel.address 1 Hill Road", "type RegistrationPanel.city Pune", "type RegistrationPanel.state MH", "type RegistrationPanel.wantedCity Pune"
+    };
+
+    public static string[] SignIn(string email)
+    {
+        return new[] { "tap MainPanel.OnSignIn", "wait 0.5", "type SignInPanel.emailInput " + email, "tap SignInPanel.OnSubmit", "wait 1" };
+    }
+
+    /// <summary>
+    /// Registers Asha, closes the popup and signs out again, as another phone would have done.
+    /// </summary>
+    public static void Register()
+    {
+        Run(RegistrationForm);
+        Run("tap RegistrationPanel.OnSubmit", "wait 1", "tap Popup.ClosePopup", "wait 0.5");
+        GameManager.userData = new UserInfo();
     }
 
     /// <summary>
