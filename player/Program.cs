@@ -114,6 +114,9 @@ public static class Program
         var showcase = Find<ShowcaseCamera>();
         if (showcase != null)
             Console.WriteLine("Showcase camera: orbit " + showcase.transform.localEulerAngles + ", facing " + showcase.transform.parent.eulerAngles);
+        var bike = Find<MotorControl>();
+        if (bike != null)
+            Console.WriteLine("Bike: at " + bike.transform.position + ", heading " + bike.transform.eulerAngles.y.ToString("F0") + ", needle " + UIManager.Instance.gameplayPanel.leverTransform.localEulerAngles.z.ToString("F0") + ", map locator at " + Find<BikeSpawnManager>().mapLocatorImage.position);
     }
 
     static string[] Texts(Transform parent)

@@ -182,8 +182,50 @@ public static class Scenes
         }
     }
 
+    /// <summary>
+    /// A plain closed track: a circle of 50 m to the right of the start, which a tilt of 0.5 rides round, with
+    /// its checkpoints in track order, the finish line at the start and a barrier on the left.
+    /// </summary>
     static void BuildRace()
     {
+        var track = Add<CheckPointsManager>("Track", null);
+        track.allCheckPoints = new List<Transform>();
+        foreach (var place in new[] { new Vector3(50, 0, 50), new Vector3(100, 0, 0), new Vector3(50, 0, -50) })
+            track.allCheckPoints.Add(Trigger("CheckPoint", track.transform, place, new Vector3(20, 10, 20), TrackTrigger.TriggerType.CheckPoint));
+        Trigger("FinishLine", track.transform, Vector3.zero, new Vector3(20, 10, 2), TrackTrigger.TriggerType.FinishLine);
+        Trigger("Barrier", track.transform, new Vector3(-30, 0, 0), new Vector3(10, 10, 200), TrackTrigger.TriggerType.Barrier);
+        Add<TimeManager>("TimeManager", null);
+
+        var spawn = Add<BikeSpawnManager>("BikeSpawnManager", null);
+        spawn.viewCam = Add<MotorCamera>("MotorCamera", null);
+        spawn.mapLocatorImage = Make("MapLocator", null).transform;
+        spawn.mapViewCamera = Add<Camera>("MapCamera", null).transform;
+        spawn.allBikeProperties = new List<BikeSpawnerProperties>();
+        for (int i = 1; i <= 2; i++)
+        {
+            var bike = Make("Bike" + i, null, false);
+            bike.AddComponent<MotorControl>();
+            bike.AddComponent<Rigidbody>();
+            bike.AddComponent<BoxCollider>();
+            spawn.allBikeProperties.Add(new BikeSpawnerProperties
+            {
+                bikeObject = bike,
+                cameraFollowTransform = Make("CameraFollow", bike.transform).transform,
+                playerTarget = Make("Rider", bike.transform).transform,
+                animateCamera = Add<Animator>("StartupCamera", bike.transform)
+            });
+            bike.transform.position = new Vector3(0, 0, 2);
+        }
+    }
+
+    static Transform Trigger(string name, Transform parent, Vector3 position, Vector3 size, TrackTrigger.TriggerType type)
+    {
+        var box = Add<BoxCollider>(name, parent);
+        box.transform.position = position;
+        box.size = size;
+        box.isTrigger = true;
+        box.gameObject.AddComponent<TrackTrigger>().triggerType = type;
+        return box.transform;
     }
 
     static GameObject Make(string name, Transform parent, bool active = true)

@@ -53,13 +53,23 @@ static class Session
     }
 
     /// <summary>
-    /// Registers Asha, closes the popup and signs out again, as another phone would have done.
+    /// Registers Asha, who is then signed in, and closes the popup.
     /// </summary>
     public static void Register()
     {
         Run(RegistrationForm);
         Run("tap RegistrationPanel.OnSubmit", "wait 1", "tap Popup.ClosePopup", "wait 0.5");
-        GameManager.userData = new UserInfo();
+    }
+
+    /// <summary>
+    /// Registers, taps Play past the help panel and waits until the countdown has ended and the race runs.
+    /// </summary>
+    public static void Race(WebApplication server)
+    {
+        Start(server);
+        Register();
+        PlayerPrefs.SetInt("HELPSHOW", 0);
+        Run("tap MainPanel.OnPlayButtonClick", "wait 6");
     }
 
     /// <summary>
