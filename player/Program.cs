@@ -51,7 +51,7 @@ public static class Program
         else if (words[0] == "tilt" && words.Length == 2)
             Input.acceleration = new Vector3(Number(words[1]), 0, 0);
         else if (words[0] == "drag" && words.Length == 3)
-            Drag(Number(words[1]), Number(words[2].Split(' ')[0]));
+            Drag(Number(words[1]), Number(words[2]));
         else if (words[0] == "wait" && words.Length == 2)
             Wait(Number(words[1]));
         else if (words[0] == "show")
@@ -60,7 +60,7 @@ public static class Program
             Console.WriteLine("unknown command: " + line);
     }
 
-    public static void Wait(float seconds)
+    static void Wait(float seconds)
     {
         for (int i = 0; i < Math.Round(seconds / FrameStep); i++)
             Engine.Step(FrameStep);

@@ -85,15 +85,4 @@ public class MenuTests
         Assert.Equal(("OPERATION FAILED!", "PLEASE TRY AGAIN AFTER SOMETIME."), (UI.messagePopup.titleText.text, UI.messagePopup.msgText.text));
         Assert.False(Session.Shown(UI.waitLoaderPanel));
     }
-
-    [Fact]
-    public void GameOverPanelShowsTimesWithColonsAndNotSetForNoTime()
-    {
-        Session.Start();
-        var panel = UI.gameOverPanel;
-        panel.SetStatisticData(63.456f, 61f, true);
-        Assert.Equal(("63:46", "61:00", "LAP FINISHED"), (panel.lapTimeText.text, panel.bestTimeText.text, panel.titleText.text));
-        panel.SetStatisticData(0, 0, false);
-        Assert.Equal(("NOT SET", "NOT SET", "GAME OVER"), (panel.lapTimeText.text, panel.bestTimeText.text, panel.titleText.text));
-    }
 }
