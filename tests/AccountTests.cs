@@ -79,7 +79,7 @@ public class AccountTests
         Session.Register();
         Session.Run(Session.SignIn("asha@example.com"));
         Session.Run("tap Popup.ClosePopup", "wait 0.5", "tap MainPanel.OnLeaderBoardClick", "wait 1");
-        Assert.Equal("1 RAVI 50.00", Rows());
+        Assert.Equal("1 RAVI 50.00", Session.Rows());
 
         Session.Run("tap LeaderboardManager.OnSyncScore", "wait 1");
         Assert.Equal(("LAP NOT COMPLETE", false), (Popup().Item1, UI.leaderBoardPanel.GetComponent<LeaderboardManager>().syncButton.activeSelf));
@@ -88,18 +88,7 @@ public class AccountTests
         PlayerPrefs.SetFloat(GameManager.HIGHSCORETEXTCONST + DateTime.UtcNow.ToShortDateString() + "2", 42.5f);
         Session.Run("tap Popup.ClosePopup", "wait 0.5", "tap LeaderboardManager.OnSyncScore", "wait 1");
         Assert.Equal("SUCCESS", Popup().Item1);
-        Assert.Equal("1 ASHA 42.50, 2 RAVI 50.00", Rows());
-    }
-
-    static string Rows()
-    {
-        var rows = new System.Collections.Generic.List<string>();
-        foreach (Transform row in UI.leaderBoardPanel.GetComponent<LeaderboardManager>().grid)
-        {
-            var data = row.GetComponent<LeaderboardUserData>();
-            rows.Add(data.rank.text + " " + data.userName.text.ToUpper() + " " + data.score.text);
-        }
-        return string.Join(", ", rows);
+        Assert.Equal("1 ASHA 42.50, 2 RAVI 50.00", Session.Rows());
     }
 
     [Fact]

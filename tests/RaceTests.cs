@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -214,10 +212,6 @@ public class RaceTests
         Session.Run("tap GameplayPanel.OnAccelDown", "tilt 0.5", "wait 19", "tap GameOverPanel.OnMainMenu", "wait 1");
         Session.Run("tap MainPanel.OnLeaderBoardClick", "wait 1", "tap LeaderboardManager.OnSyncScore", "wait 1");
         Assert.Equal("SUCCESS", UI.messagePopup.titleText.text);
-        var row = UI.leaderBoardPanel.GetComponent<LeaderboardManager>().grid.GetComponent<Transform>();
-        var scores = new List<string>();
-        foreach (Transform child in row)
-            scores.Add(child.GetComponent<LeaderboardUserData>().score.text);
-        Assert.Equal(new[] { UI.gameOverPanel.bestTimeText.text.Replace(":", ".") }, scores);
+        Assert.Equal("1 ASHA " + UI.gameOverPanel.bestTimeText.text.Replace(":", "."), Session.Rows());
     }
 }

@@ -96,4 +96,18 @@ static class Session
     {
         return panel.gameObject.activeInHierarchy;
     }
+
+    /// <summary>
+    /// The leaderboard's rows as rank, name and score, separated by commas.
+    /// </summary>
+    public static string Rows()
+    {
+        var rows = new System.Collections.Generic.List<string>();
+        foreach (Transform row in UIManager.Instance.leaderBoardPanel.GetComponent<LeaderboardManager>().grid)
+        {
+            var data = row.GetComponent<LeaderboardUserData>();
+            rows.Add(data.rank.text + " " + data.userName.text.ToUpper() + " " + data.score.text);
+        }
+        return string.Join(", ", rows);
+    }
 }

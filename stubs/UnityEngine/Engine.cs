@@ -136,10 +136,8 @@ namespace UnityEngine
             loading = true;
             scenes[index]();
             loading = false;
-            foreach (var gameObject in objects.GetRange(first, objects.Count - first))
-                if (gameObject.activeInHierarchy)
-                    foreach (var behaviour in gameObject.components.OfType<MonoBehaviour>().ToList())
-                        behaviour.Enable();
+            foreach (var root in objects.GetRange(first, objects.Count - first).Where(o => o.transform.parent == null && o.activeSelf))
+                root.Walk(b => b.Enable());
             foreach (var operation in loads)
                 operation.isDone = true;
             loads.Clear();
