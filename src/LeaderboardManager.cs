@@ -69,7 +69,7 @@ public class LeaderboardManager : MonoBehaviour
             WWWForm form = new WWWForm();
             form.AddField("user_id", uId);
             form.AddField("score", score.ToString());
-            WWW www = new WWW("http://www.racegame.example/revfest-score.php", form);
+            WWW www = new WWW("https://www.racegame.example/revfest-score.php", form);
             UIManager.Instance.waitLoaderPanel.ShowWaitLoader();
             yield return www;
             UIManager.Instance.waitLoaderPanel.HideWaitLoader();
@@ -111,7 +111,7 @@ public class LeaderboardManager : MonoBehaviour
     {
         isLoadRunning = true;
         StartCoroutine("WaitThred");
-        WWW www = new WWW("http://www.racegame.example/leaderboard-revfest.php");
+        WWW www = new WWW("https://www.racegame.example/leaderboard-revfest.php");
         UIManager.Instance.waitLoaderPanel.ShowWaitLoader();
         yield return www;
         UIManager.Instance.waitLoaderPanel.HideWaitLoader();

@@ -103,7 +103,7 @@ public class RegistrationPanel : MonoBehaviour
         form.AddField("state", state.text);
         form.AddField("citytoplay", wantedCity.text);
         form.AddField("fbid  ", string.Empty);
-        WWW www = new WWW("http://www.race-event.example/signup.php", form);
+        WWW www = new WWW("https://www.race-event.example/signup.php", form);
         UIManager.Instance.waitLoaderPanel.ShowWaitLoader();
         yield return www;
         UIManager.Instance.waitLoaderPanel.HideWaitLoader();

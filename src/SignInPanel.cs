@@ -94,7 +94,7 @@ public class SignInPanel : MonoBehaviour
         StartCoroutine("WaitThred");
         WWWForm form = new WWWForm();
         form.AddField("email_id", emailInput.text);
-        WWW www = new WWW("http://www.race-event.example/login.php", form);
+        WWW www = new WWW("https://www.race-event.example/login.php", form);
         UIManager.Instance.waitLoaderPanel.ShowWaitLoader();
         yield return www;
         UIManager.Instance.waitLoaderPanel.HideWaitLoader();

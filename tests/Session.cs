@@ -23,11 +23,13 @@ static class Session
     }
 
     /// <summary>
-    /// Points the game's requests at the server, as the http_proxy setting does; with none, at a closed port.
+    /// Points the game's requests at the server and has it trusted, as the https_proxy and SSL_CERT_FILE settings
+    /// do; with none, at a closed port.
     /// </summary>
     public static void Use(WebApplication server)
     {
-        HttpClient.DefaultProxy = new WebProxy(server == null ? "http://127.0.0.1:1" : server.Urls.First());
+        HttpClient.DefaultProxy = new WebProxy(server == null ? "http://127.0.0.1:1" : server.Urls.First().Replace("https:", "http:"));
+        Environment.SetEnvironmentVariable("SSL_CERT_FILE", Path.GetFullPath("game-server.pem"));
     }
 
     /// <summary>

@@ -1,10 +1,20 @@
 // Stand-in for the game's web server, which is not to be had: a small in-memory server that answers the four
 // addresses that the scripts call, by path, whichever host name they use, with the forms and replies that
-// the scripts send and read.
+// the scripts send and read. It is reached as a proxy (https_proxy): each connection opens with a CONNECT
+// request and then carries TLS, with a certificate for the scripts' host names that is written to
+// game-server.pem, for the game to trust (SSL_CERT_FILE).
+using System;
+using System.Buffers;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Connections;
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Logging;
 
@@ -16,6 +26,8 @@ public class GameServer
         public double best;
     }
 
+    static readonly X509Certificate2 certificate = Certificate();
+
     public static void Main(string[] args)
     {
         Build(args).Run();
@@ -25,6 +37,15 @@ public class GameServer
     {
         var builder = WebApplication.CreateBuilder(args);
         builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
+        builder.WebHost.ConfigureKestrel(kestrel => kestrel.ConfigureEndpointDefaults(listen =>
+        {
+            listen.Use(next => async connection =>
+            {
+                if (await Connect(connection))
+                    await next(connection);
+            });
+            listen.UseHttps(certificate);
+        }));
         var app = builder.Build();
         var players = new List<Player>();
 
@@ -82,5 +103,41 @@ public class GameServer
                 });
         });
         return app;
+    }
+
+    /// <summary>
+    /// Reads the CONNECT request that opens a tunnel and answers that it is open.
+    /// </summary>
+    static async System.Threading.Tasks.Task<bool> Connect(ConnectionContext connection)
+    {
+        var input = connection.Transport.Input;
+        while (true)
+        {
+            var result = await input.ReadAsync();
+            var end = Encoding.ASCII.GetString(result.Buffer.ToArray()).IndexOf("\r\n\r\n");
+            if (end >= 0)
+            {
+                input.AdvanceTo(result.Buffer.GetPosition(end + 4));
+                break;
+            }
+            if (result.IsCompleted)
+                return false;
+            input.AdvanceTo(result.Buffer.Start, result.Buffer.End);
+        }
+        await connection.Transport.Output.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n"));
+        return true;
+    }
+
+    static X509Certificate2 Certificate()
+    {
+        using var key = RSA.Create(2048);
+        var request = new CertificateRequest("CN=game server", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+        var names = new SubjectAlternativeNameBuilder();
+        names.AddDnsName("www.race-event.example");
+        names.AddDnsName("www.racegame.example");
+        request.CertificateExtensions.Add(names.Build());
+        using var made = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(1));
+        File.WriteAllText("game-server.pem", made.ExportCertificatePem());
+        return X509CertificateLoader.LoadPkcs12(made.Export(X509ContentType.Pfx), null);
     }
 }

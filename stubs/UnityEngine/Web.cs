@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -66,11 +67,26 @@ namespace UnityEngine
             return request.Wait(TimeSpan.FromSeconds(seconds));
         }
 
+        /// <summary>
+        /// As OpenSSL does, trusts the certificates in the file that SSL_CERT_FILE names in place of the system's.
+        /// </summary>
+        static SocketsHttpHandler Handler()
+        {
+            var handler = new SocketsHttpHandler();
+            var file = Environment.GetEnvironmentVariable("SSL_CERT_FILE");
+            if (file != null)
+            {
+                handler.SslOptions.CertificateChainPolicy = new X509ChainPolicy { TrustMode = X509ChainTrustMode.CustomRootTrust };
+                handler.SslOptions.CertificateChainPolicy.CustomTrustStore.ImportFromPemFile(file);
+            }
+            return handler;
+        }
+
         async Task Fetch(WWWForm form)
         {
             try
             {
-                using (var client = new HttpClient())
+                using (var client = new HttpClient(Handler()))
                 using (var response = form == null ? await client.GetAsync(url) : await client.PostAsync(url, form.Content()))
                 {
                     text = Encoding.UTF8.GetString(await response.Content.ReadAsByteArrayAsync());
