@@ -165,6 +165,7 @@ public class FacebookManager : MonoBehaviour
         tex.ReadPixels(new Rect(0, 0, width, height), 0, 0);     
         tex.Apply();
         byte[] screenshot = tex.EncodeToPNG();
+        Destroy(tex);
 
         WWWForm wwwForm = new WWWForm();
         wwwForm.AddBinaryData("image", screenshot, "InteractiveConsole.png");

@@ -36,7 +36,7 @@ public class LeaderboardManager : MonoBehaviour
         if (state)
         {
         
-            StartCoroutine(PostUserScore());
+            StartCoroutine("PostUserScore");
         }
 
     }
@@ -60,6 +60,7 @@ public class LeaderboardManager : MonoBehaviour
     IEnumerator                 PostUserScore()
     {
         float score = PlayerPrefs.GetFloat(GameManager.HIGHSCORETEXT, 0);
+        StopCoroutine("WaitThred");
         StartCoroutine("WaitThred");
         isLoadRunning = true;
         if (score != 0)
@@ -68,7 +69,7 @@ public class LeaderboardManager : MonoBehaviour
             string name = GameManager.userData.userName;
             WWWForm form = new WWWForm();
             form.AddField("user_id", uId);
-            form.AddField("score", score.ToString());
+            form.AddField("score", score.ToString(System.Globalization.CultureInfo.InvariantCulture));
             WWW www = new WWW("https://www.racegame.example/revfest-score.php", form);
             UIManager.Instance.waitLoaderPanel.ShowWaitLoader();
             yield return www;
@@ -83,7 +84,7 @@ public class LeaderboardManager : MonoBehaviour
                     if (syncButton != null)
                         syncButton.SetActive(false);
                     UIManager.Instance.messagePopup.ShoPopupMessage("SUCCESS", "SCORE SUCCESSFULLY SYNCHRONIZE WITH SERVER.");
-                    GetScore();
+                    yield return StartCoroutine("GetGlobalScore");
                 }
                 else
                     if (dict == null)
@@ -110,6 +111,7 @@ public class LeaderboardManager : MonoBehaviour
     IEnumerator                 GetGlobalScore()
     {
         isLoadRunning = true;
+        StopCoroutine("WaitThred");
         StartCoroutine("WaitThred");
         WWW www = new WWW("https://www.racegame.example/leaderboard-revfest.php");
         UIManager.Instance.waitLoaderPanel.ShowWaitLoader();

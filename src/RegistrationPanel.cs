@@ -92,6 +92,7 @@ public class RegistrationPanel : MonoBehaviour
     IEnumerator SubmitInfo()
     {
         isLoadRunning = true;
+        StopCoroutine("WaitThred");
         StartCoroutine("WaitThred");
         WWWForm form = new WWWForm();
         form.AddField("name", name.text);
@@ -102,7 +103,7 @@ public class RegistrationPanel : MonoBehaviour
         form.AddField("city", city.text);
         form.AddField("state", state.text);
         form.AddField("citytoplay", wantedCity.text);
-        form.AddField("fbid  ", string.Empty);
+        form.AddField("fbid", string.Empty);
         WWW www = new WWW("https://www.race-event.example/signup.php", form);
         UIManager.Instance.waitLoaderPanel.ShowWaitLoader();
         yield return www;

@@ -91,6 +91,7 @@ public class SignInPanel : MonoBehaviour
     {
         isCoroutineStart = true;
         isLoadRunning = true;
+        StopCoroutine("WaitThred");
         StartCoroutine("WaitThred");
         WWWForm form = new WWWForm();
         form.AddField("email_id", emailInput.text);

@@ -30,6 +30,7 @@ public class SoundManager : MonoBehaviour
     }
     public void PlayGamePlaySound()
     {
+        StopAllCoroutines();
         gamePlayMusic.Play();
         StartCoroutine(ChangeSoundVolume(0, 1f, 1f, false));
     }

@@ -39,6 +39,7 @@ public class WaitLoader : MonoBehaviour
 
     public void ShowWaitLoader()
     {
+        StopAllCoroutines();
         gameObject.SetActive(true);
         StartCoroutine(FadeLoader(0.3f, 0.0f, 1.0f,inCurve));
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -84,11 +85,41 @@ public class AccountTests
         Session.Run("tap LeaderboardManager.OnSyncScore", "wait 1");
         Assert.Equal(("LAP NOT COMPLETE", false), (Popup().Item1, UI.leaderBoardPanel.GetComponent<LeaderboardManager>().syncButton.activeSelf));
 
-        // The key that GameManager builds at a finish.
+        // The key that GameManager builds at a finish; the time is sent with a point where the device writes a comma.
         PlayerPrefs.SetFloat(GameManager.HIGHSCORETEXTCONST + DateTime.UtcNow.ToShortDateString() + "2", 42.5f);
-        Session.Run("tap Popup.ClosePopup", "wait 0.5", "tap LeaderboardManager.OnSyncScore", "wait 1");
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Session.Run("tap Popup.ClosePopup", "wait 0.5", "tap LeaderboardManager.OnSyncScore", "wait 1");
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
         Assert.Equal("SUCCESS", Popup().Item1);
         Assert.Equal("1 ASHA 42.50, 2 RAVI 50.00", Session.Rows());
+    }
+
+    [Fact]
+    public void ARequestsTimeoutDoesNotStopTheNextRequest()
+    {
+        // Each reply takes 2 s, and each second request still runs when the first one's 15 s timeout ends.
+        using var server = Session.Server(2000);
+        Session.Start(server);
+        Session.Run(Session.RegistrationForm);
+        Session.Run("tap RegistrationPanel.OnSubmit", "wait 3", "tap Popup.ClosePopup", "wait 0.5");
+        Session.Run(Session.RegistrationForm);
+        Session.Run("tap RegistrationPanel.OnSubmit", "wait 3", "tap Popup.ClosePopup", "wait 11", "type RegistrationPanel.email ravi@example.com", "tap RegistrationPanel.OnSubmit", "wait 3");
+        Assert.Equal("SUCCESS!", Popup().Item1);
+
+        Session.Run("tap Popup.ClosePopup", "wait 0.5", "tap MainPanel.OnSignIn", "wait 0.5", "type SignInPanel.emailInput nobody@example.com", "tap SignInPanel.OnSubmit", "wait 3");
+        Session.Run("tap Popup.ClosePopup", "wait 11", "type SignInPanel.emailInput asha@example.com", "tap SignInPanel.OnSubmit", "wait 3");
+        Assert.Equal("LOGGED IN!", Popup().Item1);
+
+        PlayerPrefs.SetFloat(GameManager.HIGHSCORETEXT, 42.5f);
+        Session.Run("tap Popup.ClosePopup", "wait 0.5", "tap MainPanel.OnLeaderBoardClick", "wait 14", "tap LeaderboardManager.OnSyncScore", "wait 3");
+        Assert.Equal("SUCCESS", Popup().Item1);
     }
 
     [Fact]

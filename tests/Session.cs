@@ -33,11 +33,16 @@ static class Session
     }
 
     /// <summary>
-    /// The stand-in game server on a free loopback port, with no players.
+    /// The stand-in game server on a free loopback port, with no players, that waits delay milliseconds before each reply.
     /// </summary>
-    public static WebApplication Server()
+    public static WebApplication Server(int delay = 0)
     {
         var server = GameServer.Build(new[] { "--urls", "http://127.0.0.1:0" });
+        server.Use(async (context, next) =>
+        {
+            await System.Threading.Tasks.Task.Delay(delay);
+            await next();
+        });
         server.Start();
         return server;
     }

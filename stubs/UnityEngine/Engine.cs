@@ -200,6 +200,8 @@ namespace UnityEngine
                 return www.Wait(Time.unscaledDeltaTime);
             if (wait is AsyncOperation operation)
                 return operation.isDone;
+            if (wait is Coroutine inner)
+                return inner.done;
             return true;
         }
 

@@ -29,11 +29,12 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Destroys a game object at the end of the frame.
+        /// Destroys a game object at the end of the frame; other objects hold nothing to release.
         /// </summary>
         public static void Destroy(Object obj)
         {
-            Engine.doomed.Add((GameObject)obj);
+            if (obj is GameObject gameObject)
+                Engine.doomed.Add(gameObject);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -255,6 +256,12 @@ namespace UnityEngine
         public void StopCoroutine(string methodName)
         {
             foreach (var routine in Engine.routines.Where(r => r.owner == this && r.name == methodName))
+                routine.done = true;
+        }
+
+        public void StopAllCoroutines()
+        {
+            foreach (var routine in Engine.routines.Where(r => r.owner == this))
                 routine.done = true;
         }
 
