@@ -44,6 +44,11 @@ static class Session
             await next();
         });
         server.Start();
+        // The first https request of a process takes about a second to set up, which a test's wait would count.
+        Use(server);
+        var request = new WWW("https://www.racegame.example/leaderboard-revfest.php");
+        while (!request.isDone)
+            System.Threading.Thread.Sleep(10);
         return server;
     }
 
