@@ -50,7 +50,7 @@ public class LeaderboardManager : MonoBehaviour
 
     void InitilizeLeaderboardObject(Dictionary<string, object> scoreData, long counter)
     {
-        var obj = Instantiate(leaderboardFieldPrefeb) as GameObject;
+        var obj = Instantiate(leaderboardFieldPrefeb);
         obj.transform.parent = grid;
         obj.transform.localScale = Vector3.one ;
         var data = obj.GetComponent<LeaderboardUserData>();
@@ -66,7 +66,6 @@ public class LeaderboardManager : MonoBehaviour
         if (score != 0)
         {
             string uId = GameManager.userData.userId;
-            string name = GameManager.userData.userName;
             WWWForm form = new WWWForm();
             form.AddField("user_id", uId);
             form.AddField("score", score.ToString(System.Globalization.CultureInfo.InvariantCulture));

@@ -32,8 +32,7 @@ public class LeaderboardUserData : MonoBehaviour
             WWW url = new WWW(urlText);
             print(url.url);
             yield return url;
-            Texture2D textFb2 = new Texture2D(url.texture.width,url.texture.height,TextureFormat.ARGB32,false);
-            Sprite sp = Sprite.Create(url.texture, new Rect(0, 0, textFb2.width, textFb2.height), new Vector2(0.5f, 0.5f)) as Sprite;
+            Sprite sp = Sprite.Create(url.texture, new Rect(0, 0, url.texture.width, url.texture.height), new Vector2(0.5f, 0.5f));
             userPhoto.sprite = sp;
     }
 }

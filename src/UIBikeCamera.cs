@@ -26,9 +26,6 @@ public class UIBikeCamera : MonoBehaviour
 
     void OnEnable()
     {
-        var temp = transitionTime;
-        transitionTime = 0.35f;
-        transitionTime = temp;
         DelegateManager.onChangeUIBike += OnChangeUIBike;
     }
 

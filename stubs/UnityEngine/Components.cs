@@ -131,7 +131,7 @@ namespace UnityEngine
         }
     }
 
-    public enum TextureFormat { ARGB32, RGB24 }
+    public enum TextureFormat { RGB24 }
 
     /// <summary>
     /// Nothing is drawn, so a texture stays blank; it still encodes as a real PNG image.
