@@ -49,10 +49,10 @@ public class GameOverPanel : MonoBehaviour
         if (lapTime == 0)
             lapTimeText.text = "NOT SET";
         else
-            lapTimeText.text = string.Empty + lapTime.ToString("F2").Replace(".", ":");
+            lapTimeText.text = lapTime.ToString("F2").Replace(".", ":");
 
         if (bestTime != 0)
-            bestTimeText.text = string.Empty + bestTime.ToString("F2").Replace(".", ":");
+            bestTimeText.text = bestTime.ToString("F2").Replace(".", ":");
         else
             bestTimeText.text = "NOT SET";
         if (isFinished)

@@ -115,8 +115,8 @@ public class GameplayPanel : MonoBehaviour
 
     public void SetStatistics(float time, float best)
     {
-        lapTimeText.text = string.Empty + time.ToString("F2").Replace(".", ":");
-        bestTimeText.text = string.Empty + best.ToString("F2").Replace(".", ":");
+        lapTimeText.text = time.ToString("F2").Replace(".", ":");
+        bestTimeText.text = best.ToString("F2").Replace(".", ":");
     }
 
     public void StartCountDown()
