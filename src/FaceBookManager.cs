@@ -25,10 +25,10 @@ public class FacebookManager : MonoBehaviour
     }
     public void InitFB()
     {
-        FB.Init(Temp);
+        FB.Init(OnInitFBComplete);
     }
 
-    public void Temp()
+    public void OnInitFBComplete()
     {
 
     }
