@@ -71,7 +71,7 @@ public class GameplayPanel : MonoBehaviour
     void OnEnable()
     {
         DelegateManager.onStartCountDown += StartCountDown;
-        // Uses whatever key the last finish or crash built; before any, the key is empty and the
+        // Uses the key that the last sign-in, finish or crash built; before any, the key is empty and the
         // best shows 0.
         float bestTimeCheck = PlayerPrefs.GetFloat(GameManager.HIGHSCORETEXT, 0f);
         SetStatistics(0, bestTimeCheck);
